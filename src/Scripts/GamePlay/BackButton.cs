@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BackButton : MonoBehaviour {
+
+    public void OnBack() {
+        SceneControl.Instance.Back();
+    }
+}

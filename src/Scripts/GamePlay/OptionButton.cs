@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OptionButton : MonoBehaviour {
+    public void OnOption() {
+        BasePopup.JustShow("Share/OptionPopup");
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RateButton : MonoBehaviour {
+
+    public void OnRate() {
+        Util.WriteReview();
+    }
+}

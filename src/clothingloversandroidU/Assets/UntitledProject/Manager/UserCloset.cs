@@ -1,0 +1,6 @@
+[System.Serializable]
+public class CollectionSet
+{
+    public string Identifier;
+    public string[] ItemList;
+}
