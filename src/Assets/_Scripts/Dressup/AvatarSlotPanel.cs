@@ -10,7 +10,7 @@ public class AvatarSlotPanel : BasePanel
         gameObject.SetActive(false);
     }
     public void Show(List<AvatarSlot> list) {
-        this.CreateScrollList(container, list, "Dressup/AvatarSlotButton", 
+        container.CreateScrollList(list, "Dressup/AvatarSlotButton", 
             (AvatarSlot x, AvatarSlotButton button) => {
                 button.SetContent(x, OnClickUnlockedItem, Close);
             }

@@ -11,7 +11,7 @@ public class ItemListPopup : BasePopup {
 	public static void Show(List<Sprite> sprites, string label) {
 		var p = Create<ItemListPopup>("Purchases/ItemListPopup");
 		p.packName.text = label;
-		p.scrollRect.content.gameObject.CreateScrollList(sprites, "Purchases/ItemListItem", (s, item) => {
+		p.scrollRect.content.gameObject.CreateScrollList<Sprite, ItemListItem>(sprites, "Purchases/ItemListItem", (s, item) => {
 			item.SetIcon(s);
 		});
 
@@ -30,7 +30,7 @@ public class ItemListPopup : BasePopup {
 		var p = Create<ItemListPopup>("Purchases/ItemListPopup");
 
 		p.packName.text = "Available Choices";
-		p.scrollRect.content.gameObject.CreateScrollList(gacha.GetGachaSprites(), "Gacha/GachaListItem", (s, item) => {
+		p.scrollRect.content.gameObject.CreateScrollList<Sprite, GachaListItem>(gacha.GetGachaSprites(), "Gacha/GachaListItem", (s, item) => {
 			var got = gotItems.Contains(s.name);
 			item.SetIcon(s, got);
 		});

@@ -98,9 +98,9 @@ public class PurchaseModel : MonoBehaviour {
 			}
 
 			if (state) {
-				CommonPopup.Instance.Show("Success.", null);
+				CommonPopup.Instance.Show("Success.", (List<ButtonElement>)null);
 			} else {
-				CommonPopup.Instance.Show("Cannot restore purchases.", null);
+				CommonPopup.Instance.Show("Cannot restore purchases.", (List<ButtonElement>)null);
 			}
 		};
 		iap.failedPurchaseCallback = (PurchaseFailureReason reason, string message) => {
@@ -109,7 +109,7 @@ public class PurchaseModel : MonoBehaviour {
 				TransactionCompletedAction(false);
 				TransactionCompletedAction = null;
 			}
-			CommonPopup.Instance.Show(message, null);
+			CommonPopup.Instance.Show(message, (List<ButtonElement>)null);
 		};
 		iap.successPurchaseCallback = (string identifier) => {
       ShowLoading(false);
@@ -133,11 +133,11 @@ public class PurchaseModel : MonoBehaviour {
 				bool success2 = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
 
 				if (!success1 && !success2) {
-					CommonPopup.Instance.Show("Cannot Update Data.", null);
+					CommonPopup.Instance.Show("Cannot Update Data.", (List<ButtonElement>)null);
 					return;
 				}
 
-				CommonPopup.Instance.Show("Transaction is completed.", null);
+				CommonPopup.Instance.Show("Transaction is completed.", (List<ButtonElement>)null);
 
 				finishedPurchaseIdentifiers.Add(identifier);
 

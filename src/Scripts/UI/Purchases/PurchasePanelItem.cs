@@ -16,7 +16,7 @@ public class PurchasePanelItem : MonoBehaviour {
   public void SetContent(PaidAsset paid) {
 		item = paid;
 		var samples = new List<string>(item.Samples);
-		container.CreateScrollList(samples, "Prefabs/SimpleImage", (name, icon) => {
+		container.CreateScrollList<string, Image>(samples, "Prefabs/SimpleImage", (name, icon) => {
 			icon.ChangeSprite(DressupModel.Instance.GetSpriteBy(name));
 		});
 

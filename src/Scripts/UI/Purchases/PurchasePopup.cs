@@ -48,7 +48,7 @@ public class PurchasePopup : BasePopup {
 			maxSlotButton.SetActive(false);
 		}
 
-		scrollRect.content.gameObject.CreateScrollList(paids, "Purchases/PurchaseItem", (item, button) => {
+		scrollRect.content.gameObject.CreateScrollList<PaidAsset, PurchasePanelItem>(paids, "Purchases/PurchaseItem", (item, button) => {
 			button.SetContent(item);
 		});
 

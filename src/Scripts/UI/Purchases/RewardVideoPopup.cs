@@ -51,7 +51,7 @@ public class RewardVideoPopup : BasePopup {
 			scrollRect.gameObject.SetActive(true);
 
 	    scrollRect.content.gameObject
-	    .CreateScrollList(sampleList, "Prefabs/SimpleImage", (s, icon) => {
+	    .CreateScrollList<Sprite, Image>(sampleList, "Prefabs/SimpleImage", (s, icon) => {
           icon.sprite = s;
       });
 

@@ -12,7 +12,7 @@ public class DecoPanel : BasePanel {
   }
 
   public void Show(List<Sprite> list) {
-    container.CreateScrollList(list, "Room/RoomButton", (x, button) => {
+    container.CreateScrollList<Sprite, RoomButton>(list, "Room/RoomButton", (x, button) => {
       button.SetContent(x, OnClickItem);
     });
 
