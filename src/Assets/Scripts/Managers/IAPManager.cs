@@ -147,6 +147,10 @@ public class IAPManager : MonoBehaviour, IStoreListener
         else
         {
             Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+            if (restorePurchaseCallback != null)
+            {
+                restorePurchaseCallback(false);
+            }
         }
     }
 
