@@ -70,7 +70,8 @@ public class CommonPopup : MonoBehaviour
 		if (popupQueue.Count > 0) {
 			PopupElement poupElem = popupQueue.Dequeue ();
 
-			CreatePopup ().Open (poupElem);
+			currentPopup = CreatePopup ();
+			currentPopup.Open (poupElem);
 		}
 	}
 

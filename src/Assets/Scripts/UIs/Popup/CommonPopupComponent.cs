@@ -16,7 +16,7 @@ public class CommonPopupComponent : BasePopup
     void Start() {
         gameObject.transform.SetMinimumLocalScale();
         closeButton.AddOnlyOneClickListener(() => {
-            Close();
+            CommonPopup.Instance.Close();
         });
     }
 
@@ -24,7 +24,7 @@ public class CommonPopupComponent : BasePopup
         for (int i = 0; i < buttons.Count; i++)
         {
             buttons[i].PopupCloseCallback = () => {
-                Close();
+                CommonPopup.Instance.Close();
             };
 
             buttons[i].gameObject.SetActive(false);
