@@ -69,6 +69,7 @@ public class RoomModel : MonoBehaviour {
 		if (availableIds.Count == 0) {
 			availableIds.UnionWith(master.Free);
 		}
+		currentBackgroundIndex = Math.Max(0, GetItemByCategory(BACKGROUND).FindIndex(x => x.name == GetLastTimeBackgroundName()));
 
 		gotRewardIds = SaveManager.LoadIds(kGotRoomDecoRewards);
 		foreach (var item in master.Rewards) {
