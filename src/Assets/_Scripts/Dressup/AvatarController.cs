@@ -191,6 +191,7 @@ public class AvatarController : MonoBehaviour
                 string pairCategory = parts[0];
                 int side = 2;
                 int.TryParse(parts[1], out side);
+                DressupModel.Instance.UpdateCurrentPairMode(pairCategory, side);
                 ChangePairsPart(pairCategory, spriteName, side); 
             }
         }

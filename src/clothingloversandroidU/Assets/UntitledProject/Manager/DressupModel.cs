@@ -288,7 +288,7 @@ public class DressupModel: MonoBehaviour
     public string GetCurrentEquippedItems(string category)
     {
         string spriteName = "";
-        _currentEquippedItems.TryGetValue(category, out spriteName);
+        _currentEquippedItems.TryGetValue(currentPairMode.ContainsKey(category) ? $"{category}_{currentPairMode[category]}" : category, out spriteName);
         return spriteName;
     }
     public void EmptyCurrentEquippedItems()
