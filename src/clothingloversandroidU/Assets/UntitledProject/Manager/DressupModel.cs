@@ -129,6 +129,7 @@ public class DressupModel: MonoBehaviour
             }
         }
 
+        unlockedIds.AddRange(GachaManager.Instance.AlreadyGotIds());
         availableIds = new HashSet<string>(unlockedIds);
     }
 
