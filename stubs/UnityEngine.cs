@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum RuntimePlatform { LinuxEditor = 16, OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { LinuxEditor = 16, OSXPlayer = 1, IPhonePlayer = 8 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -431,8 +431,6 @@ namespace UnityEngine
             set { localPosition = parent == null ? value : value - parent.position; }
         }
 
-        public Transform GetChild(int index) { return children[index]; }
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             var world = position;
@@ -502,8 +500,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get; set; }
+        public static Vector3 mousePosition { get; private set; }
+        public static int touchCount { get; private set; }
     }
 
     public static class Random
