@@ -604,7 +604,7 @@ namespace UnityEngine
                 return new U2D.SpriteAtlas(Directory.GetFiles(file, "*.png").OrderBy(f => f, StringComparer.Ordinal).Select(f =>
                 {
                     var t = LoadTexture(f);
-                    return new Sprite { name = t.name }.With(t);
+                    return Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)).Named(t.name);
                 }));
             }
             return null;
@@ -619,11 +619,6 @@ namespace UnityEngine
             }
             Func<int, int> big = i => (header[i] << 24) | (header[i + 1] << 16) | (header[i + 2] << 8) | header[i + 3];
             return new Texture2D { name = Path.GetFileNameWithoutExtension(file), width = big(16), height = big(20) };
-        }
-
-        static Sprite With(this Sprite s, Texture2D t)
-        {
-            return Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)).Named(s.name);
         }
 
         internal static Sprite Named(this Sprite s, string name)
