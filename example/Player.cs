@@ -1,5 +1,5 @@
 // The host's part that Unity plays: builds the scenes from the outlines in Scenes/, runs frames,
-// and turns the commands of shared/DESIGN.md ("tap", "click", "drag", ...) into touches.
+// and turns the commands listed in the README ("tap", "click", "drag", ...) into touches.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -174,6 +174,7 @@ public class DressupTests
             Launch.Do("tap TitleController.OnGamePlay", "tap DressupMenuControl.OnLoadAvatar", "tap AvatarSlotButton#0.ChooseAvatar");
             Assert.Equal("avatar\n  skin [sk_01(Clone)]\n  inner [in_00(Clone)]\n  bottom [bo_00(Clone)]\n  leftEye [ey_01(Clone)]\n", Launch.Do("look avatar"));
             Assert.Equal(SaveManager.LoadDictionary<string>("avatar_slot_id_00.bin"), DressupModel.Instance.CurrentEquipItems());
+            Assert.Contains("skin [sk_00(Clone)]", Launch.Do("tap DressupMenuControl.OnChangeSkin", "look avatar"));
             Assert.Contains("dress [ey_01]\n    checkmark", Launch.Do("tap DressupMenuControl.OnClickDressButton FaceMenu", "look container"));
         });
     }

@@ -136,6 +136,11 @@ public class PhotoBoothTests
             Assert.Equal("(0, 100, 0) (0, 0, 45) (1, 1, 1)", State("DecoItem(Clone)"));
             Launch.Do("tap PhotoBoothController.EndAvatarControl", "drag DecoItem(Clone) 0 100");
             Assert.Equal("(0, 100, 0) (0, 0, 45) (1, 1, 1)", State("DecoItem(Clone)"));
+            // Choosing a second object lets the first go, and the first can be chosen again.
+            Launch.Do("tap PhotoBoothController.ShowDecoList", "click obj_01", "click DecoItem(Clone)", "click DecoItem(Clone)", "tap PhotoBoothController.EndAvatarControl", "drag DecoItem(Clone) 0 100");
+            Assert.Equal("(0, 100, 0) (0, 0, 45) (1, 1, 1)", State("DecoItem(Clone)"));
+            Launch.Do("click DecoItem(Clone)", "drag DecoItem(Clone) 0 100");
+            Assert.Equal("(0, 200, 0) (0, 0, 45) (1, 1, 1)", State("DecoItem(Clone)"));
         });
     }
 

@@ -47,6 +47,7 @@ public class PhotoBoothController : MonoBehaviour {
             var newAvatar = avatarContainer.AddToParent<AvatarController>("Dressup/Avatar");
             latestSelectObject = newAvatar.gameObject.AddComponent<AvatarControl>();
             latestSelectObject.buttonAction = (AvatarControl x) => {
+                EndAvatarControl();
                 latestSelectObject = x;
                 scaleSlider.value = latestSelectObject.GetComponent<RectTransform>().localScale.x;
                 MoveAvatar();
@@ -60,6 +61,7 @@ public class PhotoBoothController : MonoBehaviour {
             latestSelectObject = null;
             latestSelectObject = avatarContainer.AddToParent<AvatarControl>("Room/DecoItem");
             latestSelectObject.buttonAction = (AvatarControl x) => {
+                EndAvatarControl();
                 latestSelectObject = x;
                 scaleSlider.value = latestSelectObject.GetComponent<RectTransform>().localScale.x;
                 MoveAvatar();

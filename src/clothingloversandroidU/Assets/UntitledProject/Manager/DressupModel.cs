@@ -190,7 +190,7 @@ public class DressupModel: MonoBehaviour
         try
         {
             var pairSets = rewardSprites;
-            var random = UnityEngine.Random.Range(0, pairSets.Count + 1);
+            var random = UnityEngine.Random.Range(0, pairSets.Count);
             if (random > pairSets.Count - 1) {
                 random = pairSets.Count - 1;
             }
@@ -358,8 +358,8 @@ public class DressupModel: MonoBehaviour
     int currentSkinIndex = 0;
     public string ChangeSkin()
     {
-        currentSkinIndex++;
         var skinList = spriteTable["sk"].Where(x => availableIds.Contains(x.name)).ToList();
+        currentSkinIndex = skinList.FindIndex(x => x.name == GetCurrentEquippedItems("sk")) + 1;
         if (currentSkinIndex > skinList.Count - 1)
         {
             currentSkinIndex = 0;
