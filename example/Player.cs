@@ -55,7 +55,7 @@ public static class Player
             case "drag":
                 var dragged = Pick(words[1], o => o.name == Name(words[1]) ? o : null);
                 var start = (Vector2)dragged.transform.position + new Vector2(100, 0);
-                var delta = new Vector2(float.Parse(words[2]), float.Parse(words[3]));
+                var delta = new Vector2(float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture));
                 Handlers<IBeginDragHandler>(dragged).ForEach(h => h.OnBeginDrag(new PointerEventData { position = start, pointerDrag = dragged }));
                 Handlers<IDragHandler>(dragged).ForEach(h => h.OnDrag(new PointerEventData { position = start + delta, delta = delta, pointerDrag = dragged }));
                 Handlers<IEndDragHandler>(dragged).ForEach(h => h.OnEndDrag(new PointerEventData { position = start + delta, pointerDrag = dragged }));
@@ -66,7 +66,7 @@ public static class Player
                 Handlers<IDropHandler>(on).ForEach(h => h.OnDrop(new PointerEventData { position = drop.transform.position, pointerDrag = drop }));
                 return "";
             case "slide":
-                Pick(words[1], o => o.name == Name(words[1]) ? o.GetComponent<Slider>() : null).value = float.Parse(words[2]);
+                Pick(words[1], o => o.name == Name(words[1]) ? o.GetComponent<Slider>() : null).value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
                 return "";
             case "look":
                 var text = new StringBuilder();
@@ -76,7 +76,7 @@ public static class Player
                 }
                 return text.ToString().TrimEnd();
             case "wait":
-                for (var t = 0f; t < float.Parse(words[1]); t += EngineHost.FrameStep)
+                for (var t = 0f; t < float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); t += EngineHost.FrameStep)
                 {
                     EngineHost.Frame();
                 }

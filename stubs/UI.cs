@@ -118,6 +118,7 @@ namespace UnityEngine.UI
     public class ContentSizeFitter : Behaviour
     {
         public void SetLayoutVertical() { }
+        public void SetLayoutHorizontal() { }
     }
 }
 
@@ -169,7 +170,7 @@ namespace UnityEngine.U2D
 
         static Sprite Clone(Sprite s)
         {
-            return Resources.Named(Sprite.Create(s.texture, s.textureRect, s.pivot), s.name + "(Clone)");
+            return Resources.Named(Sprite.Create(s.texture, s.textureRect, s.pivot / s.rect.size), s.name + "(Clone)");
         }
     }
 }

@@ -12,7 +12,8 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum RuntimePlatform { LinuxEditor = 16, OSXPlayer = 1, IPhonePlayer = 8 }
+    public enum RuntimePlatform { LinuxEditor = 16, OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum Space { World, Self }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -453,7 +454,14 @@ namespace UnityEngine
             }
         }
 
-        public void Translate(Vector3 translation) { localPosition = localPosition + translation; }
+        // In its own space a step turns with the object about z, the one axis the game turns things on.
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        {
+            var turn = relativeTo == Space.Self ? localEulerAngles.z / Mathf.Rad2Deg : 0;
+            var cos = (float)Math.Cos(turn);
+            var sin = (float)Math.Sin(turn);
+            localPosition = localPosition + new Vector3(translation.x * cos - translation.y * sin, translation.x * sin + translation.y * cos, translation.z);
+        }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
@@ -561,11 +569,13 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect textureRect { get; private set; }
         public Rect rect { get { return textureRect; } }
-        public Vector2 pivot { get; private set; }
+        Vector2 normalizedPivot;
+        // in pixels from the rect's corner, while Create takes it as a fraction of the rect
+        public Vector2 pivot { get { return new Vector2(normalizedPivot.x * rect.width, normalizedPivot.y * rect.height); } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, textureRect = rect, pivot = pivot };
+            return new Sprite { texture = texture, textureRect = rect, normalizedPivot = pivot };
         }
     }
 

@@ -82,6 +82,9 @@ public class RewardsGachaTests
             var look = Launch.Do("tap TitleController.OnGamePlay", "tap GamePlayController.OnGacha", "look GachaPopup(Clone)");
             Assert.All(GachaManager.Instance.GetSample(), id => Assert.Contains("[" + id + "]", look));
             Assert.Contains("chance to get miss", Launch.Do("tap GachaPopup.OnRule", "look CommonPopup(Clone)"));
+            // asked for again while it still closes, it shows once the closing one is gone
+            CommonPopup.Instance.Close();
+            Assert.Contains("chance to get miss", Launch.Do("tap GachaPopup.OnRule", "look CommonPopup(Clone)"));
             Assert.Contains("PurchasePopup_Android(Clone)", Launch.Do("tap GachaPopup.OnShowPurchasePopup", "look"));
         });
     }

@@ -98,7 +98,7 @@ public static class ExtensionMethods {
 
     public static void ScrollToLeft(this ScrollRect scrollRect, bool isLeft = true) {
         scrollRect.content.GetComponent<HorizontalLayoutGroup>().CalculateLayoutInputHorizontal();
-        scrollRect.content.GetComponent<ContentSizeFitter>().SetLayoutVertical();
+        scrollRect.content.GetComponent<ContentSizeFitter>().SetLayoutHorizontal();
         scrollRect.horizontalNormalizedPosition = isLeft ? 0 : 1;
     }
 
@@ -136,18 +136,18 @@ public static class ExtensionMethods {
 
     public static Sprite TrimAlpha(this Sprite spriteIcon) {
 
-        var outputSprite = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot);
+        var outputSprite = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size);
         outputSprite.name = spriteIcon.name;
         return outputSprite;
     }
 
     public static void SetSpriteWithMaxHeight(this Image icon, Sprite spriteIcon, float maxHeight, bool isNeedTrimAlpha = false) {
-        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot) : spriteIcon;
+        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size) : spriteIcon;
         icon.ResizedSprite(outputSprite, 0, maxHeight);
     }
 
     public static void SetSpriteWithMaxWidth(this Image icon, Sprite spriteIcon, float maxWidth, bool isNeedTrimAlpha = false) {
-        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot) : spriteIcon;
+        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size) : spriteIcon;
         icon.ResizedSprite(outputSprite, maxWidth, 0);
     }
 
@@ -172,7 +172,7 @@ public static class ExtensionMethods {
     }
 
     public static void ResizedSquare(this Image icon, Sprite spriteIcon, float max, bool isNeedTrimAlpha = false) {
-        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot) : spriteIcon;
+        var outputSprite = isNeedTrimAlpha ? Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size) : spriteIcon;
         icon.sprite = outputSprite;
         icon.preserveAspect = true;
         icon.SetNativeSize();

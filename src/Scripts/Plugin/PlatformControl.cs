@@ -6,9 +6,9 @@ public class PlatformControl : MonoBehaviour
     [SerializeField] bool isAndroidOff;
 
     void Start() {
-        if (isAndroidOff)
+        if (Application.platform == RuntimePlatform.Android ? isAndroidOff : isPcOff)
         {
-            gameObject.SetActive(!isAndroidOff);
+            gameObject.SetActive(false);
         }
     }
 }

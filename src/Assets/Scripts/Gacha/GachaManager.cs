@@ -55,6 +55,7 @@ public class GachaManager : MonoBehaviour
         {
             Debug.Log("Data is broken!");
             Application.Quit();
+            return;
         }
 
         var keys = SaveManager.LoadIds(kAlreadyGotGachaKey);

@@ -164,17 +164,21 @@ public class AdmobsHelper : MonoBehaviour
     public void HandleUserEarnedReward(object sender, Reward args)
     {
         SetUpRewardAds();
-        ExecuteOnMainThread.Enqueue(() => {
-            if(rewardsAdsCallback != null)
-                rewardsAdsCallback();
-            }
-        );
+        lock (ExecuteOnMainThread) {
+            ExecuteOnMainThread.Enqueue(() => {
+                if(rewardsAdsCallback != null)
+                    rewardsAdsCallback();
+                }
+            );
+        }
     }
 
     #endregion
      void Update() {
-        while (ExecuteOnMainThread.Count > 0) {
-            ExecuteOnMainThread.Dequeue()();
+        lock (ExecuteOnMainThread) {
+            while (ExecuteOnMainThread.Count > 0) {
+                ExecuteOnMainThread.Dequeue()();
+            }
         }
     }
 // <------------------------------------------------- PUBLIC API

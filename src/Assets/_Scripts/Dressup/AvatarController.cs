@@ -64,16 +64,16 @@ public class AvatarController : MonoBehaviour
         }
     }
 
-    public void ChangePairsPart(string category, string spriteName, int side) {
+    public void ChangePairsPart(string category, string spriteName, int side, bool isUpdateEquip = true) {
         if (side == 2) {
             foreach(var image in pairsParts[category]) {
-                Sprite newImage = GetSpriteBy(spriteName, category);
+                Sprite newImage = GetSpriteBy(spriteName, category, isUpdateEquip);
                 image.ChangeSprite(newImage);
             }
         }
         else {
             var listParts = pairsParts[category].ToList();
-            Sprite newImage = GetSpriteBy(spriteName, category);
+            Sprite newImage = GetSpriteBy(spriteName, category, isUpdateEquip);
             listParts[side].ChangeSprite(newImage);
         }
     }
@@ -192,7 +192,7 @@ public class AvatarController : MonoBehaviour
                 int side = 2;
                 int.TryParse(parts[1], out side);
                 DressupModel.Instance.UpdateCurrentPairMode(pairCategory, side);
-                ChangePairsPart(pairCategory, spriteName, side); 
+                ChangePairsPart(pairCategory, spriteName, side, isUpdateEquip); 
             }
         }
     }

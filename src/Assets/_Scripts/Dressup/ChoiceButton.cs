@@ -18,7 +18,7 @@ public class ChoiceButton : MonoBehaviour
     }
 
     public void SetData(Sprite spriteIcon, string category, bool didEquip, float spaceBetweenDressItemInPanel = 40) {
-        Sprite spriteItem = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot);
+        Sprite spriteItem = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size);
         dress.sprite = spriteItem;
         dress.SetNativeSize();
         Vector2 imageSizeOriginal = spriteItem.CleanedSprite().textureRect.size;

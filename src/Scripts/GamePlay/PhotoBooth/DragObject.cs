@@ -32,7 +32,7 @@ public class DragObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
 
         Vector2 delta = eventData.delta;
-        gameObject.transform.Translate(new Vector3(delta.x, delta.y, 0));
+        gameObject.transform.Translate(new Vector3(delta.x, delta.y, 0), Space.World);
     }
     #endregion
 

@@ -27,7 +27,7 @@ public class RoomButton : MonoBehaviour {
   public void SetContent(Sprite spriteIcon, Action<Sprite> action) {
     clickAction = action;
 
-    Sprite trimmedSprite = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot);
+    Sprite trimmedSprite = Sprite.Create(spriteIcon.texture, spriteIcon.textureRect, spriteIcon.pivot / spriteIcon.rect.size);
     trimmedAlphaSprite = trimmedSprite;
 
     icon.sprite = trimmedSprite;

@@ -36,7 +36,7 @@ public class CommonPopup : MonoBehaviour
 
 	public void Show (string message, List<ButtonElement> buttonInfos = null)
 	{
-		if (gameObject.transform.childCount != 0) {
+		if (currentPopup != null) {
 			var newPopupElement = new PopupElement (message, buttonInfos);
 			popupQueue.Enqueue (newPopupElement);
 			return;
@@ -65,6 +65,7 @@ public class CommonPopup : MonoBehaviour
 	{
 		if (currentPopup != null) {
 			currentPopup.Close (closeCallback);
+			currentPopup = null;
 		}
 		Debug.LogFormat ("queue {0}", popupQueue.Count);
 		if (popupQueue.Count > 0) {
