@@ -114,9 +114,9 @@ public static class ExtensionMethods {
     public static void CreateScrollList<T, U>(this GameObject scrollContainer, List<T> list, string prefabPath, System.Action<T, U> action = null) {
         scrollContainer.ClearContainer();
         foreach (T item in list) {
-            var appButton = scrollContainer.AddToParent<U>(prefabPath);
+            var listItem = scrollContainer.AddToParent<U>(prefabPath);
             if (action != null) {
-                action(item, appButton);
+                action(item, listItem);
             }
         }
     }

@@ -67,14 +67,14 @@ public class AvatarController : MonoBehaviour
     public void ChangePairsPart(string category, string spriteName, int side, bool isUpdateEquip = true) {
         if (side == 2) {
             foreach(var image in pairsParts[category]) {
-                Sprite newImage = GetSpriteBy(spriteName, category, isUpdateEquip);
-                image.ChangeSprite(newImage);
+                Sprite newSprite = GetSpriteBy(spriteName, category, isUpdateEquip);
+                image.ChangeSprite(newSprite);
             }
         }
         else {
             var listParts = pairsParts[category].ToList();
-            Sprite newImage = GetSpriteBy(spriteName, category, isUpdateEquip);
-            listParts[side].ChangeSprite(newImage);
+            Sprite newSprite = GetSpriteBy(spriteName, category, isUpdateEquip);
+            listParts[side].ChangeSprite(newSprite);
         }
     }
     
@@ -197,10 +197,10 @@ public class AvatarController : MonoBehaviour
         }
     }
 
-    private Sprite GetSpriteBy(string spriteName, string category, bool isUpdateEqiup = true) {
+    private Sprite GetSpriteBy(string spriteName, string category, bool isUpdateEquip = true) {
         var model = DressupModel.Instance;
         string safeSpriteName = string.IsNullOrEmpty(spriteName) ? "" : spriteName;
-        if (isUpdateEqiup) {
+        if (isUpdateEquip) {
             model.UpdateEquipStatus(category, safeSpriteName);
         }
         return model.GetSpriteBy(spriteName);

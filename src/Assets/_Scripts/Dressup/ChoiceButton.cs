@@ -22,8 +22,8 @@ public class ChoiceButton : MonoBehaviour
         dress.sprite = spriteItem;
         dress.SetNativeSize();
         Vector2 imageSizeOriginal = spriteItem.CleanedSprite().textureRect.size;
-        int healthyDress = 100;
-        if(DressCategory.Category.ResizeTargetCategories().Contains(category) && imageSizeOriginal.y < healthyDress) {
+        int minimumDressHeight = 100;
+        if(DressCategory.Category.ResizeTargetCategories().Contains(category) && imageSizeOriginal.y < minimumDressHeight) {
             float increasedHeight = imageSizeOriginal.y * 2;
             float increasedWidth = imageSizeOriginal.x/imageSizeOriginal.y*increasedHeight;
             imageSizeOriginal = new Vector2(increasedWidth, increasedHeight);

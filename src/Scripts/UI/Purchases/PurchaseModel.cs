@@ -129,10 +129,10 @@ public class PurchaseModel : MonoBehaviour {
 				SaveManager.SaveIdInt(kMaxSlot, finishedPurchaseCode);
 			} else {
 
-				bool success1 = DressupModel.Instance.PurchaseClosetSuccess(identifier);
-				bool success2 = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
+				bool isClosetUpdated = DressupModel.Instance.PurchaseClosetSuccess(identifier);
+				bool isRoomUpdated = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
 
-				if (!success1 && !success2) {
+				if (!isClosetUpdated && !isRoomUpdated) {
 					CommonPopup.Instance.Show("Cannot Update Data.", (List<ButtonElement>)null);
 					return;
 				}

@@ -70,8 +70,8 @@ public abstract class BasePopup : MonoBehaviour
 
 	public static void JustShow (string prefabPath)
 	{
-		var popupComponent = Instantiate(Resources.Load(prefabPath)) as GameObject;
-		popupComponent.GetComponent<BasePopup>().ShowWithAnimation(null);
+		var popupObject = Instantiate(Resources.Load(prefabPath)) as GameObject;
+		popupObject.GetComponent<BasePopup>().ShowWithAnimation(null);
 
 	}
 

@@ -53,9 +53,9 @@ public class CommonPopup : MonoBehaviour
 			Close ();
 		});
 
-		var ButtonList = new List<ButtonElement> {cancelButton,button};
+		var buttonList = new List<ButtonElement> {cancelButton,button};
 
-		Show (message, ButtonList);
+		Show (message, buttonList);
 	}
 
 
@@ -69,10 +69,10 @@ public class CommonPopup : MonoBehaviour
 		}
 		Debug.LogFormat ("queue {0}", popupQueue.Count);
 		if (popupQueue.Count > 0) {
-			PopupElement poupElem = popupQueue.Dequeue ();
+			PopupElement popupElement = popupQueue.Dequeue ();
 
 			currentPopup = CreatePopup ();
-			currentPopup.Open (poupElem);
+			currentPopup.Open (popupElement);
 		}
 	}
 

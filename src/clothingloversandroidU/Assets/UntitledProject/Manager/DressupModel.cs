@@ -9,11 +9,11 @@ public struct AvatarSlot
     public int SlotId;
     public bool IsUnlocked;
     public Dictionary<string, string> Cloth;
-    public AvatarSlot(int i, bool v, Dictionary<string, string> x)
+    public AvatarSlot(int slotId, bool isUnlocked, Dictionary<string, string> cloth)
     {
-        SlotId = i;
-        IsUnlocked = v;
-        Cloth = x;
+        SlotId = slotId;
+        IsUnlocked = isUnlocked;
+        Cloth = cloth;
     }
 }
 
@@ -113,19 +113,19 @@ public class DressupModel: MonoBehaviour
 
         foreach (var cid in closet.PurchasedList)
         {
-            var pairSet = master.Paids.Where(x => x.Identifier == cid).FirstOrDefault();
-            if (pairSet != null)
+            var collection = master.Paids.Where(x => x.Identifier == cid).FirstOrDefault();
+            if (collection != null)
             {
-                unlockedIds.AddRange(pairSet.ItemList);
+                unlockedIds.AddRange(collection.ItemList);
             }
         }
 
         foreach (var rid in closet.UnlockedRewards)
         {
-            var pairSet = master.Rewards.Where(x => x.Identifier == rid).FirstOrDefault();
-            if (pairSet != null)
+            var collection = master.Rewards.Where(x => x.Identifier == rid).FirstOrDefault();
+            if (collection != null)
             {
-                unlockedIds.AddRange(pairSet.ItemList);
+                unlockedIds.AddRange(collection.ItemList);
             }
         }
 
