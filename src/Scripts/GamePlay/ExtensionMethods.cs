@@ -75,7 +75,7 @@ public static class ExtensionMethods {
     }
 
     public static void ChangeSprite(this Image i, Sprite newSprite) {
-        bool newState = newSprite != null ? true : false;
+        bool newState = newSprite != null;
         i.gameObject.SetActive(newState);
         i.enabled = newState;
         i.sprite = newSprite;

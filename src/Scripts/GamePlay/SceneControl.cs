@@ -30,12 +30,11 @@ public class SceneControl : MonoBehaviour {
 
     public void GotoScene(string sceneName) {
         var from = SceneManager.GetActiveScene();
-        var to = sceneName;
 
         if (from.name != "Splash") {
             sceneOrder.Push(from.name);
         }
-        SceneManager.LoadSceneAsync(to);
+        SceneManager.LoadSceneAsync(sceneName);
     }
 
     public void Back() {

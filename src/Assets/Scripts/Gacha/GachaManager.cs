@@ -59,7 +59,7 @@ public class GachaManager : MonoBehaviour
         }
 
         var keys = SaveManager.LoadIds(kAlreadyGotGachaKey);
-        var alreadyGot = master.Gachas.Where(x => keys.Any(y => y == x.ImageName)).Select(x => x);
+        var alreadyGot = master.Gachas.Where(x => keys.Any(y => y == x.ImageName));
         alreadyGotItems = new HashSet<Gacha>(alreadyGot);
 
         var ids = master.Gachas.Select(x => x.ImageName).ToArray();

@@ -110,7 +110,7 @@ public class PhotoBoothController : MonoBehaviour {
         if (slots.Count > 0) {
             avatarSlotPanel.Show(slots);
         } else {
-            CommonPopup.Instance.Show("Please save at least one avatar.", (List<ButtonElement>)null);
+            CommonPopup.Instance.Show("Please save at least one avatar.");
         }
     }
 

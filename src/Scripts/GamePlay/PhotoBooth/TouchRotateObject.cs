@@ -10,7 +10,7 @@ public class TouchRotateObject : MonoBehaviour, IDragHandler {
             return;
         }
 
-        Vector2 center = (Vector2)transform.position;
+        Vector2 center = transform.position;
         Vector2 previous = eventData.position - eventData.delta - center;
         Vector2 current = eventData.position - center;
 

@@ -98,9 +98,9 @@ public class PurchaseModel : MonoBehaviour {
 			}
 
 			if (state) {
-				CommonPopup.Instance.Show("Success.", (List<ButtonElement>)null);
+				CommonPopup.Instance.Show("Success.");
 			} else {
-				CommonPopup.Instance.Show("Cannot restore purchases.", (List<ButtonElement>)null);
+				CommonPopup.Instance.Show("Cannot restore purchases.");
 			}
 		};
 		iap.failedPurchaseCallback = (PurchaseFailureReason reason, string message) => {
@@ -109,7 +109,7 @@ public class PurchaseModel : MonoBehaviour {
 				TransactionCompletedAction(false);
 				TransactionCompletedAction = null;
 			}
-			CommonPopup.Instance.Show(message, (List<ButtonElement>)null);
+			CommonPopup.Instance.Show(message);
 		};
 		iap.successPurchaseCallback = (string identifier) => {
       ShowLoading(false);
@@ -133,11 +133,11 @@ public class PurchaseModel : MonoBehaviour {
 				bool isRoomUpdated = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
 
 				if (!isClosetUpdated && !isRoomUpdated) {
-					CommonPopup.Instance.Show("Cannot Update Data.", (List<ButtonElement>)null);
+					CommonPopup.Instance.Show("Cannot Update Data.");
 					return;
 				}
 
-				CommonPopup.Instance.Show("Transaction is completed.", (List<ButtonElement>)null);
+				CommonPopup.Instance.Show("Transaction is completed.");
 
 				finishedPurchaseIdentifiers.Add(identifier);
 

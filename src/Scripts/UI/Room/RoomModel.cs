@@ -141,18 +141,17 @@ public class RoomModel : MonoBehaviour {
 	public List<Sprite> GenerateReward() {
 
     try {
-			var list = availableRewards;
-			int randomIndex = UnityEngine.Random.Range(0, list.Count);
+			int randomIndex = UnityEngine.Random.Range(0, availableRewards.Count);
 
-			if (randomIndex > (list.Count - 1)) {
-				randomIndex = list.Count - 1;
+			if (randomIndex > (availableRewards.Count - 1)) {
+				randomIndex = availableRewards.Count - 1;
 			}
 
-			CollectionSet target = list[randomIndex];
+			CollectionSet target = availableRewards[randomIndex];
 
 			gotRewardIds.Add(target.Identifier);
 			SaveData(target.ItemList);
-			list.RemoveAt(randomIndex);
+			availableRewards.RemoveAt(randomIndex);
 
       SaveManager.SaveIds(kGotRoomDecoRewards, gotRewardIds);
 

@@ -67,7 +67,7 @@ public class ChoicePanelController : BasePanel
         var categories = DressCategory.Category.getCategoriesByMenu(menu);
         foreach (var category in categories)
         {
-            var button = (GameObject.Instantiate(Resources.Load("Prefabs/MenuButton") as GameObject, Vector3.zero, Quaternion.identity)).GetComponent<Button>();
+            var button = GameObject.Instantiate(Resources.Load("Prefabs/MenuButton") as GameObject, Vector3.zero, Quaternion.identity).GetComponent<Button>();
             var spriteName = $"icon_{category}";
             button.image.sprite = uiAtlas.GetSprite(spriteName);
             button.onClick.AddListener(() =>
@@ -87,7 +87,7 @@ public class ChoicePanelController : BasePanel
         container.ClearContainer();
         foreach (var sprite in spriteList)
         {
-            var didEquiped = equippedSpriteName == sprite.name ? true : false;
+            var didEquiped = equippedSpriteName == sprite.name;
             var ob = CreateChild(category, sprite, didEquiped);
             ob.name = sprite.name;
             ob.transform.SetParent(container.transform, false);
@@ -109,7 +109,7 @@ public class ChoicePanelController : BasePanel
         GameObject child = GameObject.Instantiate(Resources.Load("Dressup/ChoiceButton") as GameObject, Vector3.zero, Quaternion.identity);
         var choiceButton = child.GetComponent<ChoiceButton>();
         choiceButton.SetData(spriteIcon, category, didEquiped, spaceBetweenDressItemInPanel);
-        if (didEquiped == true)
+        if (didEquiped)
         {
             currentSelectedButton = choiceButton;
         }

@@ -138,7 +138,7 @@ public class DressupModel: MonoBehaviour
     List<Sprite> rewardsSamples = new List<Sprite>();
     void InitRewardSprites()
     {
-        rewardsSamples = allSprites.Where(x => master.RewardsSample.Any(y => y == x.name)).Select(x => x).ToList();
+        rewardsSamples = allSprites.Where(x => master.RewardsSample.Any(y => y == x.name)).ToList();
         var unlockedRewardIds = closet.UnlockedRewards;
         foreach (var reward in master.Rewards)
         {
@@ -189,12 +189,11 @@ public class DressupModel: MonoBehaviour
     {
         try
         {
-            var pairSets = rewardSprites;
-            var random = UnityEngine.Random.Range(0, pairSets.Count);
-            if (random > pairSets.Count - 1) {
-                random = pairSets.Count - 1;
+            var random = UnityEngine.Random.Range(0, rewardSprites.Count);
+            if (random > rewardSprites.Count - 1) {
+                random = rewardSprites.Count - 1;
             }
-            var selectedSet = pairSets.ElementAt(random);
+            var selectedSet = rewardSprites.ElementAt(random);
             closet.UnlockedRewards.AddUnique(selectedSet.Key);
             foreach (var item in selectedSet.Value)
             {
@@ -298,19 +297,19 @@ public class DressupModel: MonoBehaviour
     }
     public void UpdateEquipStatus(string category, string spriteName)
     {
-        if (currentPairMode.Keys.Contains<string>(category))
+        if (currentPairMode.Keys.Contains(category))
         {
             var mode = GetCurrentPairMode(category);
             string modeFormat = "{0}_{1}";
             if (mode == (int)PairMode.Both)
             {
-                UpdateEquippedItems($"{string.Format(modeFormat, category, (int)PairMode.Both)}", spriteName);
+                UpdateEquippedItems(string.Format(modeFormat, category, (int)PairMode.Both), spriteName);
             } else if (mode == (int)PairMode.Left)
             {
-                UpdateEquippedItems($"{string.Format(modeFormat, category, (int)PairMode.Left)}", spriteName);
+                UpdateEquippedItems(string.Format(modeFormat, category, (int)PairMode.Left), spriteName);
             } else if (mode == (int)PairMode.Right)
             {
-                UpdateEquippedItems($"{string.Format(modeFormat, category, (int)PairMode.Right)}", spriteName);
+                UpdateEquippedItems(string.Format(modeFormat, category, (int)PairMode.Right), spriteName);
             }
         } else
         {
