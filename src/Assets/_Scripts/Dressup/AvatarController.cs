@@ -65,7 +65,7 @@ public class AvatarController : MonoBehaviour
     }
 
     public void ChangePairsPart(string category, string spriteName, int side, bool isUpdateEquip = true) {
-        if (side == 2) {
+        if (side == (int)PairMode.Both) {
             foreach(var image in pairsParts[category]) {
                 Sprite newSprite = GetSpriteBy(spriteName, category, isUpdateEquip);
                 image.ChangeSprite(newSprite);
@@ -108,7 +108,7 @@ public class AvatarController : MonoBehaviour
         }
 
         if (category == "bh") {
-            ChangePairsPart("th", null, 2);
+            ChangePairsPart("th", null, (int)PairMode.Both);
         }
 
         singleParts[category].ChangeSprite(GetSpriteBy(spriteName, category));
@@ -189,7 +189,7 @@ public class AvatarController : MonoBehaviour
             if (category.Contains("_")) {
                 string[] parts = category.Split('_');
                 string pairCategory = parts[0];
-                int side = 2;
+                int side = (int)PairMode.Both;
                 int.TryParse(parts[1], out side);
                 DressupModel.Instance.UpdateCurrentPairMode(pairCategory, side);
                 ChangePairsPart(pairCategory, spriteName, side, isUpdateEquip); 
