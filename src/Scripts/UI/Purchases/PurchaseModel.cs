@@ -98,9 +98,9 @@ public class PurchaseModel : MonoBehaviour {
 			}
 
 			if (state) {
-				CommonPopup.Instance.Show("Success.");
+				CommonPopup.Instance.Show("Success.", (List<ButtonElement>)null);
 			} else {
-				CommonPopup.Instance.Show("Cannot restore purchases.");
+				CommonPopup.Instance.Show("Cannot restore purchases.", (List<ButtonElement>)null);
 			}
 		};
 		iap.failedPurchaseCallback = (PurchaseFailureReason reason, string message) => {
@@ -109,7 +109,7 @@ public class PurchaseModel : MonoBehaviour {
 				TransactionCompletedAction(false);
 				TransactionCompletedAction = null;
 			}
-			CommonPopup.Instance.Show(message);
+			CommonPopup.Instance.Show(message, (List<ButtonElement>)null);
 		};
 		iap.successPurchaseCallback = (string identifier) => {
       ShowLoading(false);
@@ -129,15 +129,15 @@ public class PurchaseModel : MonoBehaviour {
 				SaveManager.SaveIdInt(kMaxSlot, finishedPurchaseCode);
 			} else {
 
-				bool isClosetUpdated = DressupModel.Instance.PurchaseClosetSuccess(identifier);
-				bool isRoomUpdated = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
+				bool success1 = DressupModel.Instance.PurchaseClosetSuccess(identifier);
+				bool success2 = RoomModel.Instance.PurchaseRoomItemsSuccess(identifier);
 
-				if (!isClosetUpdated && !isRoomUpdated) {
-					CommonPopup.Instance.Show("Cannot Update Data.");
+				if (!success1 && !success2) {
+					CommonPopup.Instance.Show("Cannot Update Data.", (List<ButtonElement>)null);
 					return;
 				}
 
-				CommonPopup.Instance.Show("Transaction is completed.");
+				CommonPopup.Instance.Show("Transaction is completed.", (List<ButtonElement>)null);
 
 				finishedPurchaseIdentifiers.Add(identifier);
 

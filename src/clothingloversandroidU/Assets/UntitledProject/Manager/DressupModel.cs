@@ -113,19 +113,19 @@ public class DressupModel: MonoBehaviour
 
         foreach (var cid in closet.PurchasedList)
         {
-            var collection = master.Paids.Where(x => x.Identifier == cid).FirstOrDefault();
-            if (collection != null)
+            var pairSet = master.Paids.Where(x => x.Identifier == cid).FirstOrDefault();
+            if (pairSet != null)
             {
-                unlockedIds.AddRange(collection.ItemList);
+                unlockedIds.AddRange(pairSet.ItemList);
             }
         }
 
         foreach (var rid in closet.UnlockedRewards)
         {
-            var collection = master.Rewards.Where(x => x.Identifier == rid).FirstOrDefault();
-            if (collection != null)
+            var pairSet = master.Rewards.Where(x => x.Identifier == rid).FirstOrDefault();
+            if (pairSet != null)
             {
-                unlockedIds.AddRange(collection.ItemList);
+                unlockedIds.AddRange(pairSet.ItemList);
             }
         }
 
