@@ -2,6 +2,7 @@
 // and turns the commands listed in the README ("tap", "click", "drag", ...) into touches.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -55,7 +56,7 @@ public static class Player
             case "drag":
                 var dragged = Pick(words[1], o => o.name == Name(words[1]) ? o : null);
                 var start = (Vector2)dragged.transform.position + new Vector2(100, 0);
-                var delta = new Vector2(float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture));
+                var delta = new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                 Handlers<IBeginDragHandler>(dragged).ForEach(h => h.OnBeginDrag(new PointerEventData { position = start, pointerDrag = dragged }));
                 Handlers<IDragHandler>(dragged).ForEach(h => h.OnDrag(new PointerEventData { position = start + delta, delta = delta, pointerDrag = dragged }));
                 Handlers<IEndDragHandler>(dragged).ForEach(h => h.OnEndDrag(new PointerEventData { position = start + delta, pointerDrag = dragged }));
@@ -66,7 +67,7 @@ public static class Player
                 Handlers<IDropHandler>(on).ForEach(h => h.OnDrop(new PointerEventData { position = drop.transform.position, pointerDrag = drop }));
                 return "";
             case "slide":
-                Pick(words[1], o => o.name == Name(words[1]) ? o.GetComponent<Slider>() : null).value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+                Pick(words[1], o => o.name == Name(words[1]) ? o.GetComponent<Slider>() : null).value = float.Parse(words[2], CultureInfo.InvariantCulture);
                 return "";
             case "look":
                 var text = new StringBuilder();
@@ -76,7 +77,7 @@ public static class Player
                 }
                 return text.ToString().TrimEnd();
             case "wait":
-                for (var t = 0f; t < float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); t += EngineHost.FrameStep)
+                for (var t = 0f; t < float.Parse(words[1], CultureInfo.InvariantCulture); t += EngineHost.FrameStep)
                 {
                     EngineHost.Frame();
                 }
@@ -112,7 +113,7 @@ public static class Player
 
     static object Convert(string word, Type type)
     {
-        return type.IsEnum ? Enum.Parse(type, word) : System.Convert.ChangeType(word, type, System.Globalization.CultureInfo.InvariantCulture);
+        return type.IsEnum ? Enum.Parse(type, word) : System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
     }
 
     static void Look(GameObject o, int depth, StringBuilder text)
